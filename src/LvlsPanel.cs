@@ -9,7 +9,7 @@ public class LvlsPanel : MonoBehaviour
     public Text breadText;
     void Start()
     {
-        
+        UpgateLvlsPanelTopHeader();
     }
 
 
