@@ -99,6 +99,12 @@ public static class Session {
 		timer.start();
 		Host.Frames(100);
 		Say("Timer of 3 ticks every 500 ms, after 2 s: " + ticks + " ticks");
+
+		AchievementsManager.DeleteAchievement(AchievementsManager.GetAchievementByID("5"));
+		AchievementsManager.AddAchievement();
+		AchievementsManager.Save();
+		AchievementsManager.LoadAchievements();
+		Say("The editor deleted achievement 5 and added one, saved, read back: " + string.Join(", ", AchievementsManager.achs.Select(a => a.id)));
 	}
 
 	/// <summary>A finger held on the screen for a number of frames, then lifted.</summary>

@@ -301,7 +301,7 @@ public class GameTests {
 		Session.Play(output);
 		foreach (string line in new[] { "Hooked LightFish: True", "Claim Fisherman +15", "Escape: profile window shown False, time scale 1",
 			"EndText: You lose!", "Upgrade: True, worms: True, bread: True, worms again: False", "EndText: You win!",
-			"LvlUpText: Level 31!", "1.5 s later it shows False", "after 2 s: 3 ticks" }) {
+			"LvlUpText: Level 31!", "1.5 s later it shows False", "after 2 s: 3 ticks", "read back: 1, 2, 3, 4, 9, id" }) {
 			Assert.Contains(line, output.ToString());
 		}
 	}
