@@ -151,7 +151,7 @@ public static class Session {
 		return GameObject.Find(name) != null;
 	}
 
-	static Text FindText(string name) {
+	public static Text FindText(string name) {
 		return UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.gameObject.name == name);
 	}
 

@@ -379,7 +379,7 @@ namespace UnityEngine {
 		}
 
 		internal static void Wake(Component c) {
-			if (!building && !c.awoken && !c.destroyed && c.gameObject.activeInHierarchy) {
+			if (!building && !c.awoken && Alive(c)) {
 				c.awoken = true;
 				Call(c, "Awake");
 			}

@@ -20,10 +20,6 @@ public class GameTests {
 		return fish == null ? null : fish.GetComponent<Fish>();
 	}
 
-	static string Text(string name) {
-		return Object.FindObjectsOfType<Text>().First(t => t.gameObject.name == name).text;
-	}
-
 	static Shop Menu(int gold, params (string sprite, float mass, float value)[] fishes) {
 		Start("Menu");
 		AchievementsManager.AddGold(gold);
@@ -82,7 +78,7 @@ public class GameTests {
 		Session.Lower(Screen.width * 0.75f, 30);
 		Session.Contact("Shark");
 		Assert.Equal("eat", GameManager.Instance.audioSource.played.Last().name);
-		Assert.Equal("9", Text("Worms"));
+		Assert.Equal("9", Session.FindText("Worms").text);
 		Assert.Equal(new[] { true, true, false }, player.hpImages.Select(h => h.activeSelf));
 		Assert.Equal(0, player.hook.GetComponent<SpriteRenderer>().color.a);
 		Assert.Equal(6, Fish("Shark").speed);
@@ -245,14 +241,14 @@ public class GameTests {
 	public void TheHudShowsLevelRoundTimeWormsAndTheMenuHeader() {
 		Start("Game");
 		Host.Frames(25);
-		Assert.Equal(new[] { "1", "0.5s", "10" }, new[] { Text("Level"), Text("RoundTime"), Text("Worms") });
+		Assert.Equal(new[] { "1", "0.5s", "10" }, new[] { Session.FindText("Level").text, Session.FindText("RoundTime").text, Session.FindText("Worms").text });
 		Start("Menu");
 		AchievementsManager.AddXP(15);
 		GameInfo.charConsumables[1] = 4;
 		Scenes.Press("Shop");
 		Scenes.Press("BackFromShop");
 		Host.Frame();
-		Assert.Equal(new[] { "2", "15", "10", "0", "4" }, new[] { Text("Level"), Text("XP"), Text("Gold"), Text("Worms"), Text("Bread") });
+		Assert.Equal(new[] { "2", "15", "10", "0", "4" }, new[] { Session.FindText("Level").text, Session.FindText("XP").text, Session.FindText("Gold").text, Session.FindText("Worms").text, Session.FindText("Bread").text });
 	}
 
 	[Fact]
