@@ -38,22 +38,28 @@ public class AchievementPanel : MonoBehaviour
             {
                 rewardButton.gameObject.SetActive(true);
                 rewardButton.GetComponentInChildren<Text>().text = "+" + ach.RewardedGold;
-                // Listeners are added on every Setup. Rebuilt panels start fresh, but a reused
-                // panel such as the notification collects extra listeners.
+                // A reused panel such as the notification drops the listener of its earlier
+                // achievement, so the button claims only the one it shows.
+                rewardButton.onClick.RemoveAllListeners();
                 rewardButton.onClick.AddListener(() => {
                     ach.rewardReceived = true;
                     AchievementsManager.AddGold(ach.RewardedGold);
                     rewardButton.gameObject.SetActive(false);
                     // Repeatable levels reset the claimed flag and advance, so the next level's
                     // reward can be claimed.
-                    if (((ach.repeated) && (ach.calculatingMethod == Achievement.CalculatingMethod.FUNCTION)) ||
-                        (ach.calculatingMethod == Achievement.CalculatingMethod.MANUAL && ach.currentLevel < ach.achLevels.Count))
+                    if ((ach.repeated) && ((ach.calculatingMethod == Achievement.CalculatingMethod.FUNCTION) ||
+                        (ach.calculatingMethod == Achievement.CalculatingMethod.MANUAL && ach.currentLevel < ach.achLevels.Count)))
                     {
                         ach.rewardReceived = false;
                         ach.NextLevel();
                     }
-                    // Rebuilds the whole window to reflect the new level and gold.
-                    GetComponentInParent<ProfileWindow>().Setup();
+                    // Rebuilds the whole window, when the panel is in one, to reflect the new level
+                    // and gold.
+                    ProfileWindow window = GetComponentInParent<ProfileWindow>();
+                    if (window != null)
+                    {
+                        window.Setup();
+                    }
 
                 });
             }

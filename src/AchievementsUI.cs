@@ -61,7 +61,11 @@ public class AchievementsUI : MonoBehaviour {
         {
             yield return null;
         }
-        notification.gameObject.SetActive(false);
+        // A later notice that took the panel over hides it itself.
+        if (notification.achievement == ach)
+        {
+            notification.gameObject.SetActive(false);
+        }
     }
 
     public void ShowNotify(Achievement ach)

@@ -227,6 +227,10 @@ namespace UnityEngine.Events {
 			listeners.Add(call);
 		}
 
+		public void RemoveAllListeners() {
+			listeners.Clear();
+		}
+
 		public void Invoke() {
 			foreach (UnityAction call in listeners.ToArray()) {
 				call();

@@ -152,15 +152,21 @@ public class AchievementTests
         Start();
         AchievementsManager.AddProgress("1", 1);
         AchievementsManager.AddProgress("3", 1);
+        // A MANUAL table that is not repeated pays its fixed gold once.
+        Achievement fixedGold = AchievementsManager.GetAchievementByID("2");
+        fixedGold.repeated = false;
+        fixedGold.rewardedGold = 7;
+        AchievementsManager.AddProgress("2", 1);
         AchievementsUI.Instance.ShowProfileWindow();
         int gold = AchievementsManager.CurrentGold;
-        foreach (string id in new[] { "1", "3" })
+        foreach (string id in new[] { "1", "2", "3" })
         {
             Assert.True(Panel(id).rewardButton.gameObject.activeSelf);
             Panel(id).rewardButton.onClick.Invoke();
         }
-        Assert.Equal(gold + 5 + 15, AchievementsManager.CurrentGold);
+        Assert.Equal(gold + 5 + 7 + 15, AchievementsManager.CurrentGold);
         Assert.False(Panel("1").rewardButton.gameObject.activeSelf);
+        Assert.False(Panel("2").rewardButton.gameObject.activeSelf);
         Assert.Equal(1, AchievementsManager.GetAchievementByID("3").currentLevel);
         Assert.Equal("Catch 4 fish", Panel("3").descriptionField.text);
         Assert.False(Panel("3").rewardButton.gameObject.activeSelf);
@@ -184,6 +190,12 @@ public class AchievementTests
         Assert.True(notice.gameObject.activeSelf);
         Host.Frames(10);
         Assert.False(notice.gameObject.activeSelf);
+        // The reused notice claims only the achievement it shows.
+        AchievementsManager.AddProgress("9", 1);
+        int gold = AchievementsManager.CurrentGold;
+        notice.rewardButton.onClick.Invoke();
+        Assert.Equal(gold + 20, AchievementsManager.CurrentGold);
+        Assert.False(AchievementsManager.GetAchievementByID("1").rewardReceived);
     }
 
     [Fact]
