@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -50,7 +49,7 @@ public class PlayerController : MonoBehaviour
 
 	private void Awake()
 	{
-		PlayerController.Instance = this;
+		Instance = this;
 		// ropeBorderPosition.x is not horizontal: it holds the rope's resting y, and
 		// ropeBorderPosition.y is the lowest y the rope may reach.
 		this.ropeBorderPosition.x = this.rope.transform.position.y;
@@ -104,13 +103,13 @@ public class PlayerController : MonoBehaviour
 		}
 		// A touchPos of 0 means no touch, so a touch exactly at x = 0 is ignored. The right half
 		// moves right and lowers the line.
-		if ((float)(Screen.width / 2) < this.touchPos && !this.hooked && !this.pull)
+		if (Screen.width / 2 < this.touchPos && !this.hooked && !this.pull)
 		{
 			this.Move(1);
 			this.Throw(1);
 			return;
 		}
-		if (this.touchPos != 0f && this.touchPos < (float)(Screen.width / 2) && !this.hooked && !this.pull)
+		if (this.touchPos != 0f && this.touchPos < Screen.width / 2 && !this.hooked && !this.pull)
 		{
 			this.Move(-1);
 			this.Throw(1);
@@ -125,17 +124,17 @@ public class PlayerController : MonoBehaviour
 
 	private void Move(int direction)
 	{
-		float x = base.transform.position.x + (float)direction * this.boatSpeed * Time.deltaTime;
+		float x = base.transform.position.x + direction * this.boatSpeed * Time.deltaTime;
 		base.transform.position = new Vector3(x, base.transform.position.y, base.transform.position.z);
 	}
 
 	private void Throw(int direction)
 	{
-		float y = this.rope.transform.position.y - (float)direction * this.ropeSpeed * Time.deltaTime;
+		float y = this.rope.transform.position.y - direction * this.ropeSpeed * Time.deltaTime;
 		this.rope.transform.position = new Vector3(this.rope.transform.position.x, y, this.rope.transform.position.z);
 		// Rope length scales with distance from rest, so at rest the scale is zero.
-		float num = Mathf.Abs(-this.rope.transform.position.y + this.ropeBorderPosition.x);
-		this.rope.transform.localScale = new Vector3(this.rope.transform.localScale.x, num * this.scaleMultiplier, this.rope.transform.localScale.z);
+		float ropeLength = Mathf.Abs(-this.rope.transform.position.y + this.ropeBorderPosition.x);
+		this.rope.transform.localScale = new Vector3(this.rope.transform.localScale.x, ropeLength * this.scaleMultiplier, this.rope.transform.localScale.z);
 		// The hook moves two units per unit the rope drops. With the rope 1.5 below rest, the hook
 		// sits 3 below its start.
 		this.hook.transform.position = new Vector3(this.rope.transform.position.x, this.hookInitPosY + 2f * (this.rope.transform.position.y - this.ropeBorderPosition.x), this.rope.transform.position.z);
@@ -187,7 +186,7 @@ public class PlayerController : MonoBehaviour
 			Debug.Log("Fish caught");
 		}
 		GameManager.Instance.PlayOneShotCatchSound();
-		UnityEngine.Object.Destroy(this.hookedObject);
+		Destroy(this.hookedObject);
 		GameInfo.charConsumables[0]--;
 		GameInfo.Instance.SaveConsumables();
 		GameManager.Instance.UpdateWormsText();
