@@ -30,7 +30,7 @@ public class ProfileWindow : MonoBehaviour
 
         for (int i = 0; i < AchievementsManager.achs.Count; i++)
         {
-            AchievementPanel achP = (AchievementPanel)Instantiate(achievementPrefab);
+            AchievementPanel achP = Instantiate(achievementPrefab);
             achP.transform.SetParent(achievementsContainer.transform);
             achP.transform.localScale = Vector3.one;
             achP.Setup(AchievementsManager.achs[i]);

@@ -209,8 +209,7 @@ public class Shop : MonoBehaviour {
 	/// Steps back one with wraparound, e.g. 0 with 4 fish gives 3. Throws on an empty list.
 	/// </summary>
 	public int MinusMinus(int i) {
-		int ii = (i - 1 + GameInfo.Instance.sList.Count) % GameInfo.Instance.sList.Count;
-		return ii;
+		return (i - 1 + GameInfo.Instance.sList.Count) % GameInfo.Instance.sList.Count;
 	}
 
 	public void UpdateDisabledButtons() {

@@ -37,8 +37,6 @@ public class ShopImageConverter : MonoBehaviour {
 	public Sprite GetFish(string searchedSpriteName) {
 		
 		int index = Array.FindIndex(spriteNames, item => item.Equals(searchedSpriteName));
-		Sprite searchedSprite = sprites[index];
-
-		return searchedSprite;
+		return sprites[index];
 	}
 }
