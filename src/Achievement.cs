@@ -132,7 +132,7 @@ public class Achievement
     }
     #endregion
 
-    #region MyRegion
+    #region Levels
     [XmlIgnore]
     public int currentLevel
     {

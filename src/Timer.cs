@@ -27,7 +27,7 @@ public class Timer : MonoBehaviour {
 	}
 	public void start() {
 		if (counter < count) {
-			StartCoroutine(MyMethod(count, timeMS));
+			StartCoroutine(Tick(count, timeMS));
 		}
 	}
 
@@ -40,7 +40,7 @@ public class Timer : MonoBehaviour {
 	/// Each tick schedules the next one until counter reaches count. A pause set during the wait
 	/// skips that tick, undoes its count and clears the flag.
 	/// </summary>
-	IEnumerator MyMethod(int count, int timeMS)
+	IEnumerator Tick(int count, int timeMS)
 		{   
 		counter++;
 		yield return new WaitForSeconds (timeMS / 1000f);
@@ -49,7 +49,7 @@ public class Timer : MonoBehaviour {
 			timerHendler(this);
 			if (counter < count)
 				{
-				StartCoroutine (MyMethod(count, timeMS));
+				StartCoroutine (Tick(count, timeMS));
 				}
 			} 
 		else 
